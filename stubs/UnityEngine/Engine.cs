@@ -93,9 +93,9 @@ namespace UnityEngine
             }
         }
 
-        // One frame of dSeconds: Start, Update, coroutines, bodies, animators, then the end of the
-        // frame (scene load and destroys).
-        public static void Frame(float dSeconds)
+        // One frame of dSeconds: Start, the input (as the event system delivers it), Update,
+        // coroutines, bodies, animators, then the end of the frame (scene load and destroys).
+        public static void Frame(float dSeconds, Action input = null)
         {
             m_nFrame++;
             float dScaled = dSeconds * Time.timeScale;
@@ -106,6 +106,7 @@ namespace UnityEngine
                 script.m_bStarted = true;
                 Send(script, "Start", null);
             }
+            input?.Invoke();
             foreach (MonoBehaviour script in scripts.Where(s => s.enabled && s.gameObject.activeInHierarchy))
             {
                 Send(script, "Update", null);
