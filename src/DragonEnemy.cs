@@ -199,7 +199,7 @@ public class DragonEnemy : MonoBehaviour, IEnemy {
      *  Sets whether the enemy animator runs
      */
     public void SetPauseEnabled(bool bPaused) {
-        m_Animator.enabled = bPaused;
+        m_Animator.enabled = !bPaused;
     }
 
     /*

@@ -26,7 +26,7 @@ public class SackEnemy : MonoBehaviour, IEnemy {
         GestureEnum.Z
     };
     private List<PowerUpEnum> m_PowerList = new List<PowerUpEnum> {
-        PowerUpEnum.SHIELD, PowerUpEnum.TIME, PowerUpEnum.BOMB
+        PowerUpEnum.SHIELD, PowerUpEnum.TIME, PowerUpEnum.BOMB, PowerUpEnum.RAGE
     };
 
     // Use this for initialization
@@ -153,7 +153,7 @@ public class SackEnemy : MonoBehaviour, IEnemy {
 
     private PowerUpEnum PickRandomPowerUp() {
         PowerUpEnum item = PowerUpEnum.SHIELD;
-        // Each of the three power-ups is equally likely.
+        // Each of the four power-ups is equally likely.
         int randomIndex = m_Random.Next(m_PowerList.Count);
 
         item = m_PowerList[randomIndex];
