@@ -234,6 +234,7 @@ public static class Scenes
         MakeSprite("Sword", "Sword", game.m_Player).gameObject.AddComponent<Animator>().AddClip("Idle", false);
         game.m_Canvas = Make("Canvas");
         game.m_ScoreText = MakeText("Score", game.m_Canvas).gameObject;
+        game.m_ScoreText.GetComponent<Text>().text = "0";
         game.m_ScoreText.tag = "Score";
         game.m_WaveProgressBar = Make("WaveProgress", game.m_Canvas);
         game.m_WaveProgressBar.AddComponent<Image>().fillAmount = 0.0f;
