@@ -1,0 +1,209 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class GameTests
+{
+    // Bombs every enemy as it comes until the popup shows; returns the kills and the popup.
+    private static int BombWave(Play play, out string sLook)
+    {
+        int nKills = 0;
+        sLook = play.Look();
+        string sBefore = Play.Line(sLook, "CompleteText");
+        while (Play.Line(sLook, "CompleteText") == sBefore)
+        {
+            Assert.True(Time.time < 200.0f, sLook);
+            nKills += play.Enemies().Count;
+            Play.Controller().OnPowerUpEvent(PowerUpEnum.BOMB);
+            play.Do("wait 0.2");
+            sLook = play.Look();
+        }
+        return nKills;
+    }
+
+    [Theory]
+    [InlineData("700,800 1100,800 700,400 1100,400", GestureEnum.Z)]
+    [InlineData("1100,400 700,400 1100,800 700,800", GestureEnum.Z)]
+    [InlineData("700,800 700,400 1100,400 1100,800", GestureEnum.U)]
+    [InlineData("1100,800 1100,400 700,400 700,800", GestureEnum.U)]
+    [InlineData("600,300 900,600 1200,300", GestureEnum.WEDGE)]
+    [InlineData("1200,300 900,600 600,300", GestureEnum.WEDGE)]
+    [InlineData("1200,800 800,500 1200,200", GestureEnum.LESS_THAN)]
+    [InlineData("1200,200 800,500 1200,800", GestureEnum.LESS_THAN)]
+    [InlineData("700,800 1100,500 700,200", GestureEnum.GREATER_THAN)]
+    [InlineData("700,200 1100,500 700,800", GestureEnum.GREATER_THAN)]
+    [InlineData("400,500 800,500 1200,500", GestureEnum.HORIZONTAL)]
+    [InlineData("1200,500 800,500 400,500", GestureEnum.HORIZONTAL)]
+    [InlineData("900,200 900,500 900,800", GestureEnum.VERTICAL)]
+    [InlineData("900,800 900,500 900,200", GestureEnum.VERTICAL)]
+    [InlineData("500,500 900,900 1300,500 900,100 500,500 900,900 1300,500", GestureEnum.UNKNOWN)]
+    public void BrushRecognisesEachTemplateEitherWayAndRejectsScribbles(string sStroke, GestureEnum eGesture)
+    {
+        new Play("main", "GameMode=1");
+        List<Vector3> path = sStroke.Split(' ').Select(p => p.Split(','))
+            .Select(p => Camera.main.ScreenToWorldPoint(new Vector3(float.Parse(p[0]), float.Parse(p[1]), 0.0f))).ToList();
+        Brush brush = Play.Controller().m_Brush.GetComponent<Brush>();
+        Assert.Equal(eGesture, brush.MatchGesture(brush.HashGesture(path)));
+    }
+
+    [Fact]
+    public void DrawingShowsALineAndSendsTheGestureEitherWay()
+    {
+        Play play = Play.Campaign(0);
+        play.Do("wait 4");
+        Assert.Equal("HORIZONTAL VERTICAL WEDGE", string.Join(" ", play.Enemies().Single().m_aSymbols));
+        Engine.Frame(Game.FRAME_TIME, () => Engine.Pointer(EventTriggerType.BeginDrag, new Vector2(1200, 300)));
+        Engine.Frame(Game.FRAME_TIME, () => Engine.Pointer(EventTriggerType.Drag, new Vector2(900, 600)));
+        Assert.Contains("Brush: line of 2 points", play.Look());
+        Engine.Frame(Game.FRAME_TIME, () => Engine.Pointer(EventTriggerType.Drag, new Vector2(600, 300)));
+        Engine.Frame(Game.FRAME_TIME, () => Engine.Pointer(EventTriggerType.EndDrag, new Vector2(600, 300)));
+        Assert.DoesNotContain("Brush", play.Look());
+        Assert.Equal("HORIZONTAL VERTICAL", string.Join(" ", play.Enemies().Single().m_aSymbols));
+        play.Do("draw 500,500 900,900 1300,500 900,100 500,500 900,900 1300,500");
+        play.Draw("HORIZONTAL");
+        Assert.Equal("HORIZONTAL VERTICAL", string.Join(" ", play.Enemies().Single().m_aSymbols));
+        play.Do("draw 900,800 900,500 900,200");
+        Assert.Equal("HORIZONTAL", play.Enemies().Single().m_aSymbols.Single());
+    }
+
+    [Fact]
+    public void CampaignWaveEndsWithItsPopupAndTheNextWaveFollows()
+    {
+        Play play = Play.Campaign(1);
+        string sLook = play.PlayUntil("CompleteText");
+        Assert.Contains("CompleteText: \"Round 1 Complete!\"", sLook);
+        Assert.Contains("RoundStartText: \"Round 2 Start!\"", sLook);
+        Assert.Contains("WaveProgress: fill 1.00", sLook);
+        Assert.DoesNotMatch("enemy .*(LESS_THAN|GREATER_THAN| U | Z )", play.m_History.ToString());
+        play.Do("wait 3");
+        Assert.Contains("WaveProgress: fill 0.00", play.Look());
+        play.WaitUntil("enemy ");
+        play.Hit();
+        play.Hit();
+        play.Hit();
+        Assert.Matches("WaveProgress: fill 0.(05|10)", play.Look());
+    }
+
+    [Theory]
+    [InlineData(0, "Tutorial Complete!", "Stage 1 Start!", 1, null)]
+    [InlineData(2, "Round 2 Complete!", "Boss Start!", 20, null)]
+    [InlineData(3, "Stage 1 Complete!", "Stage 2 Start!", 1, "Stage2Unlocked")]
+    [InlineData(6, "Stage 2 Complete!", "Stage 3 Start!", 1, "Stage3Unlocked")]
+    [InlineData(8, "Round 2 Complete!", "Boss Start!", 20, null)]
+    [InlineData(9, "Stage 3 Complete!", "Stage 4 Start!", 1, "Stage4Unlocked")]
+    public void CampaignPopupWaveSizeAndUnlockFollowThePhase(int nPhase, string sComplete, string sStart, int nSize, string sUnlock)
+    {
+        Play play = Play.Campaign(nPhase);
+        Assert.Equal(nSize, BombWave(play, out string sLook));
+        Assert.Contains("CompleteText: \"" + sComplete + "\"", sLook);
+        Assert.Contains("RoundStartText: \"" + sStart + "\"", sLook);
+        play.Do("wait 4.1");
+        Assert.Equal(sUnlock == null ? null : "1", sUnlock == null ? null : play.Pref(sUnlock));
+        Assert.Equal(sUnlock == null ? nPhase.ToString() : (nPhase + 1).ToString(), play.Pref("StartPhase"));
+    }
+
+    [Fact]
+    public void TutorialTeachesTheShapesThenTheBombAndIsSkippedLater()
+    {
+        Play play = new Play("PhaseSelect");
+        play.Do("click Stage1");
+        play.Do("wait 4");
+        Play.Enemy tutorial = play.Enemies().Single();
+        Assert.Equal("HORIZONTAL VERTICAL WEDGE", string.Join(" ", tutorial.m_aSymbols));
+        Assert.Contains("\"How To Play:\" \"Draw the rightmost shape\"", play.Look());
+        play.Draw("WEDGE");
+        Assert.Contains("\"Keep drawing the next shape to vanquish the monster\"", play.Look());
+        play.Draw("VERTICAL");
+        play.Draw("HORIZONTAL");
+        play.Do("wait 2");
+        string sLook = play.Look();
+        Assert.Contains("\"Bags drop items\\nTap on an item to use it\"", sLook);
+        Assert.Contains("power-up Bomb(Clone)", sLook);
+        play.Do("wait 10");
+        play.Do("tap Bomb");
+        Assert.Equal("1", play.Pref("TutorialComplete"));
+        Assert.Contains("CompleteText: \"Tutorial Complete!\"", play.Look());
+        play.Do("wait 4.1");
+        Assert.DoesNotContain("enemy Tutorial", play.WaitUntil("enemy "));
+        play = new Play("PhaseSelect", "TutorialComplete=1");
+        play.Do("click Stage1");
+        Assert.DoesNotContain("enemy Tutorial", play.WaitUntil("enemy "));
+    }
+
+    // An endless game whose first round is not a boss round, once nEnemies show.
+    private static Play EndlessRound(int nEnemies)
+    {
+        Play play = new Play("main", "GameMode=1");
+        while (play.Enemies().Count < nEnemies)
+        {
+            if (play.Look().Contains("enemy King") || play.Look().Contains("enemy Dragon"))
+            {
+                play = new Play("main", "GameMode=1");
+            }
+            play.Do("wait 0.5");
+        }
+        return play;
+    }
+
+    [Fact]
+    public void EndlessScoresEachStrokeAndShowsTheAddedPoints()
+    {
+        Play play = new Play("MainMenu", "EndlessUnlocked=1");
+        play.Do("click Endless");
+        Assert.Contains("Score: \"0\"", play.Look());
+        play = EndlessRound(1);
+        string sLook = play.Look();
+        while (!sLook.Contains("AddScoreText(Clone)"))
+        {
+            play.Hit();
+            sLook = play.Look();
+        }
+        Assert.Matches("Score: \"(10|40|90)\"", sLook);
+        Assert.Matches("AddScoreText\\(Clone\\): \"\\+(10|40 \\(2X\\)|90 \\(3X\\))\"", sLook);
+        play.Do("wait 1.1");
+        Assert.DoesNotContain("AddScoreText", play.Look());
+    }
+
+    [Fact]
+    public void EndlessScoreGrowsWithTheSquareOfKillsAndRoundsAddABonus()
+    {
+        Play play = EndlessRound(3);
+        foreach (HitSymbol symbol in Engine.Live().Select(o => o.GetComponent<HitSymbol>()).Where(s => s != null))
+        {
+            symbol.SetHitType(GestureEnum.U);
+        }
+        play.Draw("U");
+        play.Draw("U");
+        Assert.Contains("Score: \"0\"", play.Look());
+        string sLook = play.Draw("U") + play.Look();
+        Assert.Contains("AddScoreText(Clone): \"+90 (3X)\"", sLook);
+        Assert.Contains("Score: \"90\"", sLook);
+        BombWave(play, out sLook);
+        Assert.Contains("CompleteText: \"Round 1 Complete!\"", sLook);
+        Assert.Contains("RoundStartText: \"Round 2 Start!\"", sLook);
+        Assert.Contains("BonusText: \"+100 Points\"", sLook);
+        Assert.Contains("Score: \"190\"", sLook);
+    }
+
+    [Fact]
+    public void EndlessRoundsGrowEveryTwoRounds()
+    {
+        List<int> sizes = new List<int>();
+        Play play = new Play("main", "GameMode=1");
+        while (sizes.Count < 3)
+        {
+            string sLook = play.WaitUntil("enemy ");
+            if (sLook.Contains("enemy King") || sLook.Contains("enemy Dragon"))
+            {
+                play = new Play("main", "GameMode=1");
+                sizes.Clear();
+                continue;
+            }
+            sizes.Add(BombWave(play, out sLook));
+            play.Do("wait 3");
+        }
+        Assert.Equal(new[] { 10, 11, 11 }, sizes);
+    }
+}
