@@ -206,4 +206,181 @@ public class GameTests
         }
         Assert.Equal(new[] { 10, 11, 11 }, sizes);
     }
+
+    [Fact]
+    public void DeathStopsAllSavesAndOpensTheSummary()
+    {
+        Play play = Play.Campaign(1);
+        string sLook = play.Look();
+        string sGround = Play.Line(sLook, "Ground1");
+        while (Play.Line(sLook, "Ground1") != sGround || !sLook.Contains("enemy "))
+        {
+            sGround = Play.Line(sLook, "Ground1");
+            play.Do("wait 0.1");
+            sLook = play.Look();
+        }
+        Assert.Equal("1", play.Pref("LastPhase"));
+        Assert.NotNull(play.Pref("EnemiesKilled"));
+        play.Do("wait 1.5");
+        Assert.Equal(sLook.Split('\n').Where(l => l.StartsWith("enemy ")), play.Look().Split('\n').Where(l => l.StartsWith("enemy ")));
+        play.Do("wait 0.6");
+        Assert.Contains("scene CampaignSummary", play.Look());
+        play = EndlessRound(1);
+        play.WaitUntil("scene EndlessSummary");
+        Assert.Equal("1", play.Pref("EndlessLastPhase"));
+        Assert.Equal("0", play.Pref("EndlessScore"));
+        Assert.NotNull(play.Pref("EndlessEnemiesKilled"));
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndResumesTheSlowDown()
+    {
+        Play play = Play.Campaign(1);
+        play.WaitUntil("enemy ");
+        play.Do("click Pause");
+        string sLook = play.Look();
+        Assert.Contains("LevelSelect: button", sLook);
+        Assert.Contains("MainMenu: button", sLook);
+        Assert.Contains("Pause: button image Resume", sLook);
+        play.Do("wait 1");
+        Assert.Equal(sLook, play.Look());
+        play.Do("key escape");
+        sLook = play.Look();
+        Assert.DoesNotContain("LevelSelect", sLook);
+        Assert.Contains("Pause: button image Pause", sLook);
+        play.Do("wait 0.5");
+        Assert.NotEqual(Play.Line(sLook, "enemy "), Play.Line(play.Look(), "enemy "));
+        Play.Drop(PowerUpEnum.TIME);
+        play.Do("tap PowerUp");
+        play.Do("key escape");
+        Assert.Equal(0.0f, Time.timeScale);
+        play.Do("click Pause");
+        Assert.Equal(0.5f, Time.timeScale);
+        play.Do("click Pause");
+        play.Do("click MainMenu");
+        Assert.Contains("scene MainMenu", play.Look());
+        Assert.Equal(1.0f, Time.timeScale);
+        play = Play.Campaign(1);
+        play.Do("key escape");
+        play.Do("click LevelSelect");
+        Assert.Contains("scene PhaseSelect", play.Look());
+    }
+
+    [Fact]
+    public void SacksCrossOrDropAPowerUpThatWorksWhenTapped()
+    {
+        Play play = Play.Campaign(0);
+        GameObject sack = Play.Spawn(GameController.EnemyEnum.SACK, 1);
+        play.Do("wait 3");
+        Assert.Matches("enemy SackEnemy\\(Clone\\) at \\(-?[0-9]\\.", play.Look());
+        play.Do("wait 3.1");
+        Assert.DoesNotContain("SackEnemy", play.Look());
+        Assert.DoesNotContain("power-up", play.Look());
+        sack = Play.Spawn(GameController.EnemyEnum.SACK, 1);
+        play.Do("wait 1");
+        for (int i = 0; i < 3; i++)
+        {
+            sack.GetComponent<IEnemy>().OnGestureEvent(GestureEnum.HORIZONTAL);
+        }
+        play.Do("wait 0.1");
+        Assert.Contains("power-up PowerUp(Clone)", play.Look());
+        play.Do("wait 5");
+        Assert.DoesNotContain("power-up", play.Look());
+
+        Play.Drop(PowerUpEnum.SHIELD);
+        play.Do("tap PowerUp");
+        Assert.Contains("Shield: sprite Shield", play.Look());
+        Play.Spawn(GameController.EnemyEnum.BLOB, 1);
+        play.WaitUntil("Smoke(Clone)", 20);
+        string sLook = play.Look();
+        Assert.DoesNotContain("Shield", sLook);
+        Assert.DoesNotContain("BlobEnemy", sLook);
+        Assert.Contains("enemy TutorialEnemy", sLook);
+        Play.Drop(PowerUpEnum.BOMB);
+        play.Do("tap PowerUp");
+        sLook = play.Look();
+        Assert.DoesNotContain("enemy ", sLook);
+        Assert.Contains("Explosion(Clone): particles", sLook);
+        Play.Drop(PowerUpEnum.TIME);
+        play.Do("tap PowerUp");
+        Assert.Contains("ClockParticles: particles", play.Look());
+        Assert.Equal(0.5f, Time.timeScale);
+        play.Do("wait 10.1");
+        Assert.DoesNotContain("ClockParticles", play.Look());
+        Assert.Equal(1.0f, Time.timeScale);
+    }
+
+    [Fact]
+    public void RagePowerUpDropsAndAddsTenEnemiesToTheWave()
+    {
+        Play play = Play.Campaign(1);
+        HashSet<PowerUpEnum> dropped = new HashSet<PowerUpEnum>();
+        for (int i = 0; i < 40; i++)
+        {
+            Play.Spawn(GameController.EnemyEnum.SACK, 1).GetComponent<IEnemy>().KillEnemy();
+            play.Do("wait 0.05");
+            foreach (GameObject obj in Engine.Live().Where(o => o.GetComponent<PowerUp>() != null).ToList())
+            {
+                dropped.Add(obj.GetComponent<PowerUp>().GetPowerUpType());
+                UnityEngine.Object.Destroy(obj);
+            }
+        }
+        Assert.Contains(PowerUpEnum.RAGE, dropped);
+        play = Play.Campaign(1);
+        Play.Drop(PowerUpEnum.RAGE);
+        play.Do("tap PowerUp");
+        Assert.Contains("RageParticles(Clone): particles", play.Look());
+        Assert.Equal(30, BombWave(play, out string sLook));
+    }
+
+    [Theory]
+    [InlineData(1, "Normal")]
+    [InlineData(4, "Starry_Night")]
+    [InlineData(6, "Starry_Night")]
+    [InlineData(7, "Haunted_Night")]
+    [InlineData(10, "Blossom")]
+    [InlineData(12, "Boss")]
+    public void BackgroundFollowsThePhase(int nPhase, string sBackground)
+    {
+        Assert.Contains("background " + sBackground, Play.Campaign(nPhase).Look());
+    }
+
+    [Theory]
+    [InlineData(3.0f, "4.89")]
+    [InlineData(5.0f, "5.00")]
+    [InlineData(10.0f, "7.31")]
+    public void CameraKeepsItsHalfWidthBetweenLimits(float dSize, string sSize)
+    {
+        Engine.SceneBuilder = null;
+        Play play = new Play("PhaseSelect");
+        Engine.SceneBuilder = sScene =>
+        {
+            Scenes.Build(sScene);
+            Camera.main.orthographicSize = dSize;
+        };
+        play.Do("click Stage1");
+        Assert.Contains("camera size " + sSize, play.Look());
+    }
+
+    [Fact]
+    public void GroundScrollsAndWrapsAndEffectsRemoveThemselves()
+    {
+        Play play = Play.Campaign(0);
+        play.Do("wait 1");
+        Assert.Contains("Ground1: sprite Ground at (-4.13, -5.00)", play.Look());
+        play.Do("wait 5");
+        string sLook = play.Look();
+        Assert.Contains("Ground1: sprite Ground at (15.87, -5.00)", sLook);
+        Assert.Contains("Ground2: sprite Ground at (-4.13, -5.00)", sLook);
+        play.Draw("WEDGE");
+        play.Draw("VERTICAL");
+        play.Draw("HORIZONTAL");
+        sLook = play.Look();
+        Assert.Contains("Smoke(Clone)", sLook);
+        Assert.Contains("Spirit(Clone)", sLook);
+        play.Do("wait 1.1");
+        Assert.DoesNotContain("Smoke(Clone)", play.Look());
+        play.Do("wait 4.1");
+        Assert.DoesNotContain("Spirit(Clone)", play.Look());
+    }
 }
