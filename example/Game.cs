@@ -212,7 +212,7 @@ public class Game
             .Select(t => t.GetComponent<SpriteRenderer>())
             .Where(r => r != null && r.enabled && r.sprite != null).Select(r => r.sprite.name)
             .Concat(parts.Select(t => t.GetComponent<Text>()).Where(t => t != null && t.text.Length > 0).Select(t => "\"" + t.text.Replace("\n", "\\n") + "\""));
-        SpriteRenderer body = Members(obj.transform).Select(t => t.GetComponent<SpriteRenderer>()).FirstOrDefault(r => r != null);
+        SpriteRenderer body = Members(obj.transform).Select(t => t.GetComponent<SpriteRenderer>()).FirstOrDefault(r => r != null && r.enabled);
         string sAlpha = body != null && body.material.color.a != 1.0f ? " alpha " + Format(body.material.color.a) : string.Empty;
         string sKind = obj.GetComponent<PowerUp>() != null ? "power-up " : "enemy ";
         return sKind + obj.name + At(obj.transform) + sAlpha + ": " + string.Join(" ", symbols) + " | " + string.Join(" ", pieces);
