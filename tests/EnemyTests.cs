@@ -19,7 +19,8 @@ public class EnemyTests
         GameObject blob = Play.Spawn(GameController.EnemyEnum.BLOB, 2);
         GameObject star = Play.Spawn(GameController.EnemyEnum.STAR, 3);
         GameObject ghost = Play.Spawn(GameController.EnemyEnum.GHOST, 7);
-        play.Do("wait 0.05");
+        play.Do("wait 0.04");
+        Assert.Equal(-15.0f, blob.transform.position.x);
         Assert.InRange(blob.transform.position.y, -4.0f, -2.0f);
         Assert.InRange(star.transform.position.y, 2.0f, 7.0f);
         Assert.InRange(ghost.transform.position.y, -2.0f, 0.0f);
@@ -28,9 +29,9 @@ public class EnemyTests
         Assert.Matches("enemy StarEnemy\\(Clone\\)[^:]*: ((HORIZONTAL|VERTICAL|WEDGE) ?){3} \\|", sLook);
         string sAlpha = Play.Line(sLook, "enemy GhostEnemy");
         play.Do("wait 3");
-        AssertPath(blob, 3.0f + Game.FRAME_TIME, 9.0f);
-        AssertPath(star, 3.0f + Game.FRAME_TIME, 7.5f);
-        AssertPath(ghost, 3.0f + Game.FRAME_TIME, 12.0f);
+        AssertPath(blob, 3.0f, 9.0f);
+        AssertPath(star, 3.0f, 7.5f);
+        AssertPath(ghost, 3.0f, 12.0f);
         Assert.InRange(star.transform.position.y, -4.0f, 7.0f);
         Assert.Contains(" alpha ", Play.Line(play.Look(), "enemy GhostEnemy"));
         Assert.NotEqual(sAlpha.Split(':')[0], Play.Line(play.Look(), "enemy GhostEnemy").Split(':')[0]);
@@ -112,6 +113,7 @@ public class EnemyTests
         Play.Enemy ghost = play.Enemies().FirstOrDefault(e => e.m_aSymbols.Length == 3 && e.m_aSymbols[0] != "-");
         while (ghost == null)
         {
+            Assert.True(Time.time < 60.0f);
             play.Do("wait 0.1");
             ghost = play.Enemies().FirstOrDefault(e => e.m_aSymbols.Length == 3 && e.m_aSymbols[0] != "-");
         }
@@ -138,6 +140,7 @@ public class EnemyTests
             play.WaitUntil("enemy Dragon");
             while (!play.Look().Contains("enemy DragonFood"))
             {
+                Assert.True(Time.time < 200.0f);
                 string[] aSymbols = play.Enemies().Single().m_aSymbols;
                 if (aSymbols.Length == 0)
                 {

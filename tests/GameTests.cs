@@ -136,15 +136,19 @@ public class GameTests
     private static Play EndlessRound(int nEnemies)
     {
         Play play = new Play("main", "GameMode=1");
-        while (play.Enemies().Count < nEnemies)
+        while (true)
         {
-            if (play.Look().Contains("enemy King") || play.Look().Contains("enemy Dragon"))
+            string sLook = play.Look();
+            if (sLook.Contains("enemy King") || sLook.Contains("enemy Dragon"))
             {
                 play = new Play("main", "GameMode=1");
             }
+            else if (play.Enemies().Count >= nEnemies)
+            {
+                return play;
+            }
             play.Do("wait 0.5");
         }
-        return play;
     }
 
     [Fact]
@@ -157,7 +161,7 @@ public class GameTests
         string sLook = play.Look();
         while (!sLook.Contains("AddScoreText(Clone)"))
         {
-            play.Hit();
+            Assert.NotNull(play.Hit());
             sLook = play.Look();
         }
         Assert.Matches("Score: \"(10|40|90)\"", sLook);
@@ -221,8 +225,9 @@ public class GameTests
         }
         Assert.Equal("1", play.Pref("LastPhase"));
         Assert.NotNull(play.Pref("EnemiesKilled"));
+        string sEnemies = string.Join(" ", play.Enemies().Select(e => e.m_dX + "," + e.m_dY));
         play.Do("wait 1.5");
-        Assert.Equal(sLook.Split('\n').Where(l => l.StartsWith("enemy ")), play.Look().Split('\n').Where(l => l.StartsWith("enemy ")));
+        Assert.Equal(sEnemies, string.Join(" ", play.Enemies().Select(e => e.m_dX + "," + e.m_dY)));
         play.Do("wait 0.6");
         Assert.Contains("scene CampaignSummary", play.Look());
         play = EndlessRound(1);
