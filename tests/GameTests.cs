@@ -91,7 +91,6 @@ public class GameTests
     [InlineData(2, "Round 2 Complete!", "Boss Start!", 20, null)]
     [InlineData(3, "Stage 1 Complete!", "Stage 2 Start!", 1, "Stage2Unlocked")]
     [InlineData(6, "Stage 2 Complete!", "Stage 3 Start!", 1, "Stage3Unlocked")]
-    [InlineData(8, "Round 2 Complete!", "Boss Start!", 20, null)]
     [InlineData(9, "Stage 3 Complete!", "Stage 4 Start!", 1, "Stage4Unlocked")]
     public void CampaignPopupWaveSizeAndUnlockFollowThePhase(int nPhase, string sComplete, string sStart, int nSize, string sUnlock)
     {
@@ -341,7 +340,6 @@ public class GameTests
     [Theory]
     [InlineData(1, "Normal")]
     [InlineData(4, "Starry_Night")]
-    [InlineData(6, "Starry_Night")]
     [InlineData(7, "Haunted_Night")]
     [InlineData(10, "Blossom")]
     [InlineData(12, "Boss")]

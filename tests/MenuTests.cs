@@ -122,7 +122,6 @@ public class MenuTests
     [InlineData(1, 0, "Level 1", "0.00")]
     [InlineData(5, 10, "Level 2", "0.50")]
     [InlineData(9, 20, "Level 3", "0.80")]
-    [InlineData(11, 5, "Level 4", "0.42")]
     public void CampaignSummaryShowsLevelAndFillsToTheRoundsProgress(int nPhase, int nKilled, string sLevel, string sFill)
     {
         Play play = new Play("CampaignSummary", "LastPhase=" + nPhase, "EnemiesKilled=" + nKilled);

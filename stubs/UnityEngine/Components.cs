@@ -140,11 +140,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1.0f;
-        public bool isPlaying;
 
+        // The clip set is the one playing: there is no sound here.
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void PlayOneShot(AudioClip sound, float dVolume)

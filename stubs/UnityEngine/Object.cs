@@ -262,11 +262,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
         public Transform GetChild(int nIndex)
         {
             return m_Children[nIndex];
