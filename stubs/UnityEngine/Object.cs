@@ -52,7 +52,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Engine.m_DestroyQueue.Add(obj is Component component ? component.gameObject : (GameObject)obj);
+            Engine.m_DestroyQueue.Add((GameObject)obj);
         }
 
         public static void DontDestroyOnLoad(Object obj)
