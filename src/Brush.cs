@@ -184,13 +184,14 @@ public class Brush : MonoBehaviour
     {
         if (string.IsNullOrEmpty(a))
         {
-            // An empty string costs its partner's length.
+            // An empty string has no first sector to align, so it costs the border value unless
+            // its partner is empty too.
             return
-            string.IsNullOrEmpty(b) ? 0 : b.Length;
+            string.IsNullOrEmpty(b) ? 0 : 100000;
         }
         if (string.IsNullOrEmpty(b))
         {
-            return a.Length;
+            return 100000;
         }
 
         int[,] ascii_cost;

@@ -28,7 +28,7 @@ public class CampaignEndController : MonoBehaviour
     
     public void OnMainMenuClick()
     {
-        MusicManager music = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager music = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (music != null)
         {
             music.PlayButtonPress();

@@ -61,7 +61,7 @@ public class CampaignSummaryController : MonoBehaviour
 
     public void OnRetryButtonClick()
     {
-        MusicManager music = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager music = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (music != null)
         {
             music.PlayButtonPress();
@@ -71,7 +71,7 @@ public class CampaignSummaryController : MonoBehaviour
 
     public void OnSelectButtonClick()
     {
-        MusicManager music = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager music = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (music != null)
         {
             music.PlayButtonPress();

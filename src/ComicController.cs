@@ -30,7 +30,7 @@ public class ComicController : MonoBehaviour {
 
     public void OnSkipButtonClick()
     {
-        MusicManager music = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager music = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (music != null)
         {
             music.PlayButtonPress();

@@ -112,7 +112,7 @@ public class DragonEnemy : MonoBehaviour, IEnemy {
                     m_FoodList[i].KillEnemy();
                     m_FoodList.RemoveAt(i);
                     m_nNumFood--;
-                    MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+                    MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
                     if (musicManager != null) {
                         musicManager.PlayEnemyDeath();
                     }
@@ -155,7 +155,7 @@ public class DragonEnemy : MonoBehaviour, IEnemy {
                     m_nHealth--;
 
                     if (m_nHealth > 0) {
-                        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+                        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
                         if (musicManager != null) {
                             musicManager.PlayEnemyDeath();
                         }
@@ -175,7 +175,7 @@ public class DragonEnemy : MonoBehaviour, IEnemy {
                             Instantiate(m_SpiritPrefab, vOffset, Quaternion.identity);
                         }
 
-                        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+                        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
                         if (musicManager != null) {
                             musicManager.PlayEnemyDeath();
                         }

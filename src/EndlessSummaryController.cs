@@ -55,7 +55,7 @@ public class EndlessSummaryController : MonoBehaviour
 
     public void OnRetryButtonClick()
     {
-        MusicManager music = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager music = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (music != null)
         {
             music.PlayButtonPress();
@@ -65,7 +65,7 @@ public class EndlessSummaryController : MonoBehaviour
 
     public void OnMainMenuClick()
     {
-        MusicManager music = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager music = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (music != null)
         {
             music.PlayButtonPress();

@@ -691,7 +691,7 @@ public class GameController : MonoBehaviour
         // amount is clamped by Unity.
         float dPercent = (float)m_nEnemiesKilled / (float)m_nEnemyCountTotal;
         m_WaveProgressBar.GetComponent<UnityEngine.UI.Image>().fillAmount = dPercent;
-        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (musicManager != null)
         {
             musicManager.PlayEnemyDeath();
@@ -897,7 +897,7 @@ public class GameController : MonoBehaviour
             Time.timeScale = 0.0f;
             m_PauseButton.sprite = m_ResumeSprite;
         }
-        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (musicManager != null)
         {
             musicManager.PlayButtonPress();
@@ -909,7 +909,7 @@ public class GameController : MonoBehaviour
     {
         DeactivateShieldPowerUp();
         DeactivateTimePowerUp();
-        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (musicManager != null)
         {
             musicManager.PlayButtonPress();
@@ -922,7 +922,7 @@ public class GameController : MonoBehaviour
     {
         DeactivateShieldPowerUp();
         DeactivateTimePowerUp();
-        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if (musicManager != null)
         {
             musicManager.PlayButtonPress();
@@ -932,7 +932,7 @@ public class GameController : MonoBehaviour
 
 	public void OnAudioButtonClick()
 	{
-		MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+		MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 		if (m_bAudioEnabled)
 		{
 			// Mute audio

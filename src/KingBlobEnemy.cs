@@ -70,7 +70,7 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
     // Update is called once per frame
     void Update() {
         //Check if King Blob was vulnerable long enough
-        if (m_bIsVulnerable && (Time.time - m_dVulnerableStartTime) > m_dVulnerableLength) {
+        if (!m_bPaused && m_bIsVulnerable && (Time.time - m_dVulnerableStartTime) > m_dVulnerableLength) {
             m_bIsVulnerable = false;
             StartGrow();
         }
@@ -135,7 +135,7 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
                         }
                     } else {
                         // Play King Blob Death Shriek
-                        MusicManager m_MusicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+                        MusicManager m_MusicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
                         if (m_MusicManager != null) {
                             m_MusicManager.PlayEnemyDeath();
                         }
@@ -156,7 +156,7 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
                     m_nHealth--;
 
                     // Play King Blob Death Shriek
-                    MusicManager m_MusicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+                    MusicManager m_MusicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
                     if (m_MusicManager != null) {
                         m_MusicManager.PlayEnemyDeath();
                     }
@@ -174,7 +174,7 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
     }
 
     public void SetPauseEnabled(bool bPaused) {
-        bPaused = true;
+        m_bPaused = bPaused;
     }
 
     GestureEnum PickRandomHit() {

@@ -157,7 +157,7 @@ public class KingGhostEnemy : MonoBehaviour, IEnemy {
         m_HitLeft.SetHitType(GestureEnum.UNKNOWN);
         m_HitCenter.SetHitType(GestureEnum.UNKNOWN);
         m_HitRight.SetHitType(GestureEnum.UNKNOWN);
-        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
         if(musicManager != null) {
             musicManager.PlayEnemyDeath();
         }

@@ -80,7 +80,7 @@ public class KingStarEnemy : MonoBehaviour, IEnemy {
             if (m_nHitsRemaining <= 0) {
                 m_nHealth--;
                 if (m_nHealth > 0) {
-                    MusicManager musicManager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+                    MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
                     if(musicManager != null) {
                         musicManager.PlayEnemyDeath();
                     }

@@ -68,7 +68,7 @@ public class MainMenuController : MonoBehaviour
     /////BUTTON CLICK FUNCTIONS\\\\\\
     public void OnCampaignClick()
     {
-        MusicManager Manager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager Manager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 
         if (Manager != null)
         {
@@ -79,7 +79,7 @@ public class MainMenuController : MonoBehaviour
     }
     public void OnEndlessClick()
     {
-        MusicManager Manager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager Manager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 
         if (Manager != null)
         {
@@ -100,7 +100,7 @@ public class MainMenuController : MonoBehaviour
     {
         // The local flag flips even when no music object is found, so the icon can change while
         // the mute state is left unsaved.
-        MusicManager Manager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager Manager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 
         if (m_bAudioEnabled)
         {

@@ -47,6 +47,7 @@ public class MiniBlob : MonoBehaviour, IEnemy {
     }
 
     public void InitHitList(int nDifficulty) {
+        m_nDifficulty = nDifficulty;
         for (int i = 0; i < m_nHitLength; i++) {
             GameObject obj = Instantiate(m_HitSymbolPrefab);
             obj.transform.parent = this.gameObject.transform;

@@ -132,6 +132,13 @@ public class SackEnemy : MonoBehaviour, IEnemy {
 
     public void SetPauseEnabled(bool bPaused) {
         m_bPaused = bPaused;
+
+        if (bPaused) {
+            m_dPauseStartTime = Time.time;
+        } else {
+            // Time spent paused does not count as travel
+            m_dStartTime += Time.time - m_dPauseStartTime;
+        }
     }
 
     public void KillEnemy() {

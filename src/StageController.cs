@@ -86,7 +86,7 @@ public class StageController : MonoBehaviour
     /// </summary>
     public void OnStageClick(int phase)
     {
-        MusicManager Manager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager Manager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 
         if (Manager != null)
         {
@@ -103,7 +103,7 @@ public class StageController : MonoBehaviour
 
     public void OnBackClick()
     {
-        MusicManager Manager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager Manager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 
         if (Manager != null)
         {
@@ -114,7 +114,7 @@ public class StageController : MonoBehaviour
 
     public void OnIntroClick()
     {
-        MusicManager Manager = GameObject.FindGameObjectWithTag("Music").GetComponent<MusicManager>();
+        MusicManager Manager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
 
         if (Manager != null)
         {

@@ -39,6 +39,7 @@ public class GameTests
     [InlineData("900,200 900,500 900,800", GestureEnum.VERTICAL)]
     [InlineData("900,800 900,500 900,200", GestureEnum.VERTICAL)]
     [InlineData("500,500 900,900 1300,500 900,100 500,500 900,900 1300,500", GestureEnum.UNKNOWN)]
+    [InlineData("900,500 905,502", GestureEnum.UNKNOWN)]
     public void BrushRecognisesEachTemplateEitherWayAndRejectsScribbles(string sStroke, GestureEnum eGesture)
     {
         new Play("main", "GameMode=1");

@@ -171,6 +171,12 @@ public class MenuTests
         play = new Play("EndlessSummary");
         play.Do("click MainMenu");
         Assert.Contains("scene MainMenu", play.Look());
+        // Without a music object, Retry still starts the game.
+        play = new Play("EndlessSummary");
+        UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("Music"));
+        play.Do("wait 0.1");
+        play.Do("click Retry");
+        Assert.Contains("scene main", play.Look());
     }
 
     [Fact]
