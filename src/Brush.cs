@@ -50,10 +50,10 @@ public class Brush : MonoBehaviour
         m_dSectorRads = 2 * Mathf.PI / GESTURE_SECTORS;
 
         // Create gesture list
-        m_GestureList.Add(new KeyValuePair<string, string>("RIGHT_SWIPE", "7"));
-        m_GestureList.Add(new KeyValuePair<string, string>("LEFT_SWIPE", "3"));
-        m_GestureList.Add(new KeyValuePair<string, string>("UP_SWIPE", "1"));
-        m_GestureList.Add(new KeyValuePair<string, string>("DOWN_SWIPE", "5"));
+        m_GestureList.Add(new KeyValuePair<string, string>("RIGHT_SWIPE", RIGHT_SWIPE));
+        m_GestureList.Add(new KeyValuePair<string, string>("LEFT_SWIPE", LEFT_SWIPE));
+        m_GestureList.Add(new KeyValuePair<string, string>("UP_SWIPE", UP_SWIPE));
+        m_GestureList.Add(new KeyValuePair<string, string>("DOWN_SWIPE", DOWN_SWIPE));
         m_GestureList.Add(new KeyValuePair<string, string>("WEDGE_SLASH", WEDGE_SLASH));
         m_GestureList.Add(new KeyValuePair<string, string>("WEDGE_SLASH_REVERSE", WEDGE_SLASH_REVERSE));
         m_GestureList.Add(new KeyValuePair<string, string>("LESS_THAN_SLASH", LESS_THAN_SLASH));
@@ -186,27 +186,26 @@ public class Brush : MonoBehaviour
         {
             // An empty string has no first sector to align, so it costs the border value unless
             // its partner is empty too.
-            return
-            string.IsNullOrEmpty(b) ? 0 : 100000;
+            return string.IsNullOrEmpty(b) ? 0 : 100000;
         }
         if (string.IsNullOrEmpty(b))
         {
             return 100000;
         }
 
-        int[,] ascii_cost;
+        int[,] sector_cost;
         int[,] cost;
         int cost_to_go;
         int cost_from_left;
         int cost_from_above;
         int total_cost;
         {
-            ascii_cost = new int[a.Length + 1, b.Length + 1];
+            sector_cost = new int[a.Length + 1, b.Length + 1];
             for (int y = 1; y <= a.Length; y++)
             {
                 for (int x = 1; x <= b.Length; x++)
                 {
-                    ascii_cost[y, x] =
+                    sector_cost[y, x] =
                       SectorDiff(
                           (int)char.GetNumericValue(a[y - 1]),
                           (int)char.GetNumericValue(b[x - 1]));
@@ -227,7 +226,7 @@ public class Brush : MonoBehaviour
             {
                 for (int j = 1; j <= cost.GetUpperBound(1); j++)
                 {
-                    cost_to_go = ascii_cost[i, j];
+                    cost_to_go = sector_cost[i, j];
                     // Advancing in a alone pays an extra 2 on top of the sector gap.
                     cost_from_left = cost[i - 1, j] + cost_to_go + 2;
                     // Advancing in b alone costs only the sector gap, so repeated similar sectors
