@@ -116,7 +116,7 @@ public class BlobEnemy : MonoBehaviour, IEnemy
         m_iDifficulty = nDifficulty;
         for (int i = 0; i < m_iHitLength; i++)
         {
-            GameObject hitObject = (GameObject)Instantiate(m_HitSymbolPrefab);
+            GameObject hitObject = Instantiate(m_HitSymbolPrefab);
             hitObject.transform.parent = this.gameObject.transform;
 
             HitSymbol hitSymbol = hitObject.GetComponent<HitSymbol>();
@@ -168,7 +168,7 @@ public class BlobEnemy : MonoBehaviour, IEnemy
     /// </summary>
     public void OnHeal()
     {
-        GameObject hitObject = (GameObject)Instantiate(m_HitSymbolPrefab);
+        GameObject hitObject = Instantiate(m_HitSymbolPrefab);
         hitObject.transform.parent = this.gameObject.transform;
 
         HitSymbol hitSymbol = hitObject.GetComponent<HitSymbol>();

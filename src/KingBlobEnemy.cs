@@ -206,8 +206,8 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
         // Spawns one mini per remaining health, 0.1 s apart. With health 10 and three minis
         // cleared in the first wave, the next wave has 7.
         for (int i = 0; i < m_nHealth; i++) {
-            GameObject blob = Instantiate(m_MiniBlob, m_vDeathPosition, Quaternion.identity) as GameObject;
-            MiniBlob enemyInterface = blob.gameObject.GetComponent<MiniBlob>();
+            GameObject blob = Instantiate(m_MiniBlob, m_vDeathPosition, Quaternion.identity);
+            MiniBlob enemyInterface = blob.GetComponent<MiniBlob>();
             // A difficulty of 7 lets minis use all seven gestures.
             enemyInterface.InitHitList(7);
 

@@ -70,10 +70,10 @@ public class MiniBlob : MonoBehaviour, IEnemy {
         if (m_HitList.Count > 0) {
             int iLast = m_HitList.Count - 1;
 
-            GestureEnum eLast = m_HitList[(int)iLast].GetComponent<HitSymbol>().GetHitType();
+            GestureEnum eLast = m_HitList[iLast].GetComponent<HitSymbol>().GetHitType();
 
             if (eGesture == eLast) {
-                Destroy(m_HitList[(int)iLast]);
+                Destroy(m_HitList[iLast]);
                 m_HitList.RemoveAt(iLast);
 
                 if (m_HitList.Count > 0) {
@@ -83,8 +83,8 @@ public class MiniBlob : MonoBehaviour, IEnemy {
 
                     int listLength = m_HitList.Count;
                     for (int i = 0; i < m_HitList.Count; i++) {
-                        GameObject walkObjects = (GameObject)m_HitList[i];
-                        walkObjects.transform.localPosition = new Vector3((float)i * hitWidth - ((float)(listLength - 1) * hitWidth / 2.0f) - .3f, 1.0f, 0.0f);
+                        GameObject hit = m_HitList[i];
+                        hit.transform.localPosition = new Vector3((float)i * hitWidth - ((float)(listLength - 1) * hitWidth / 2.0f) - .3f, 1.0f, 0.0f);
                     }
                 }
             }

@@ -124,8 +124,8 @@ public class SackEnemy : MonoBehaviour, IEnemy {
         float hitWidth = child.bounds.size.x;
 
         for (int i = 0; i < m_HitList.Count; i++) {
-            GameObject walkObjects = (GameObject)m_HitList[i];
-            walkObjects.transform.localPosition = new Vector3((float)i * hitWidth - ((float)(m_HitList.Count - 1) * hitWidth / 2.0f), 1.5f, 0.0f);
+            GameObject hit = m_HitList[i];
+            hit.transform.localPosition = new Vector3((float)i * hitWidth - ((float)(m_HitList.Count - 1) * hitWidth / 2.0f), 1.5f, 0.0f);
         }
 
     }

@@ -112,7 +112,7 @@ public class TutorialEnemy : MonoBehaviour, IEnemy {
     {
         for (int i = 0; i < m_iHitLength; ++i)
         {
-            GameObject symbol = (GameObject)Instantiate(m_HitSymbolPrefab);
+            GameObject symbol = Instantiate(m_HitSymbolPrefab);
             symbol.transform.parent = gameObject.transform;
             HitSymbol hit = symbol.GetComponent<HitSymbol>();
             // Uses the first m_iHitLength entries of m_GestureList in order, so m_iHitLength must
