@@ -58,12 +58,12 @@ public class PowerUp : MonoBehaviour {
         gameController.OnPowerUpEvent(m_ePowerUpType);
         if(m_ePowerUpType == PowerUpEnum.BOMB)
         {
-			GameObject newParticles = Instantiate<GameObject>(m_ExplosionParticles, transform.position, Quaternion.identity);
+			Instantiate<GameObject>(m_ExplosionParticles, transform.position, Quaternion.identity);
 
         }
 		else if (m_ePowerUpType == PowerUpEnum.RAGE)
 		{
-			GameObject newParticles = Instantiate<GameObject>(m_RageParticles, transform.position, Quaternion.identity);
+			Instantiate<GameObject>(m_RageParticles, transform.position, Quaternion.identity);
 		}
 
         Destroy(gameObject);

@@ -159,12 +159,9 @@ public class SackEnemy : MonoBehaviour, IEnemy {
     }
 
     private PowerUpEnum PickRandomPowerUp() {
-        PowerUpEnum item = PowerUpEnum.SHIELD;
         // Each of the four power-ups is equally likely.
         int randomIndex = m_Random.Next(m_PowerList.Count);
 
-        item = m_PowerList[randomIndex];
-
-        return item;
+        return m_PowerList[randomIndex];
     }
 }

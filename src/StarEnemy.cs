@@ -202,8 +202,8 @@ public class StarEnemy : MonoBehaviour, IEnemy
     {
         // The controller is notified before Destroy, while the enemy is still intact.
         NotifyOnDeath();
-        GameObject smoke = Instantiate(m_SmokePrefab, transform.position, Quaternion.identity);
-        GameObject spirit = Instantiate(m_SpiritPrefab, transform.position, Quaternion.identity);
+        Instantiate(m_SmokePrefab, transform.position, Quaternion.identity);
+        Instantiate(m_SpiritPrefab, transform.position, Quaternion.identity);
         Destroy(gameObject);
     }
 
