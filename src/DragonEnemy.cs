@@ -98,7 +98,7 @@ public class DragonEnemy : MonoBehaviour, IEnemy {
     /*
      *  OnGestureEvent(GestureEnum eGesture)
      *
-     *  handle swipe events from the SwipeController
+     *  handle gesture events from the GameController
      */
     public void OnGestureEvent(GestureEnum eGesture) {
         // While any food is alive, gestures go only to the food, and the dragon's own row is left

@@ -135,9 +135,9 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
                         }
                     } else {
                         // Play King Blob Death Shriek
-                        MusicManager m_MusicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
-                        if (m_MusicManager != null) {
-                            m_MusicManager.PlayEnemyDeath();
+                        MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
+                        if (musicManager != null) {
+                            musicManager.PlayEnemyDeath();
                         }
 
                         // Emptying the row only starts the hurt animation. Health drops only when
@@ -156,9 +156,9 @@ public class KingBlobEnemy : MonoBehaviour, IEnemy {
                     m_nHealth--;
 
                     // Play King Blob Death Shriek
-                    MusicManager m_MusicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
-                    if (m_MusicManager != null) {
-                        m_MusicManager.PlayEnemyDeath();
+                    MusicManager musicManager = GameObject.FindGameObjectWithTag("Music")?.GetComponent<MusicManager>();
+                    if (musicManager != null) {
+                        musicManager.PlayEnemyDeath();
                     }
 
                     if (m_nHealth <= 0) {
